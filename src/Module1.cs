@@ -4,68 +4,71 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows.Forms;
 
+namespace BPProject;
+
 internal unsafe partial class Module1
 {
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double fabs(double p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libc", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void deleteArray(void* p0);
 
+    [DllImport("libc", EntryPoint = "malloc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* newArray(uint p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double cos(double p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double log(double p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double pow(double p0, double p1);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double sqrt(double p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int fclose(_iobuf* p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int fseek(_iobuf* p0, int p1, int p2);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double round(double p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int ftell(_iobuf* p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern double floor(double p0);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int fgetc(_iobuf* p0);
@@ -308,7 +311,7 @@ internal unsafe partial class Module1
     internal static unsafe void ResetWaveFile(WaveFile* sound)
     {
         *(int*)sound = 0;
-        *(int*)((nint)sound + 4) = 0;
+        *(int*)((nint)sound + 40) = 0;
         *(int*)((nint)sound + 8) = 0;
         *(int*)((nint)sound + 12) = 0;
         *(int*)((nint)sound + 48) = 0;
@@ -380,10 +383,10 @@ internal unsafe partial class Module1
             fclose(*(_iobuf**)sound);
             *(int*)sound = 0;
         }
-        if (*(int*)((nint)sound + 4) != 0)
+        if (*(int*)((nint)sound + 40) != 0)
         {
-            fclose(*(_iobuf**)((nint)sound + 4));
-            *(int*)((nint)sound + 4) = 0;
+            fclose(*(_iobuf**)((nint)sound + 40));
+            *(int*)((nint)sound + 40) = 0;
         }
     }
 
@@ -518,7 +521,7 @@ internal unsafe partial class Module1
         int rowBytes;
         if ((uint)rowCount <= 1073741823u)
         {
-            rowBytes = rowCount * 4;
+            rowBytes = rowCount * sizeof(double*);
         }
         else
         {
@@ -538,7 +541,7 @@ internal unsafe partial class Module1
                 columnBytes = -1;
             }
             double* values = (double*)newArray((uint)columnBytes);
-            *(double**)((nint)rows + row * 4) = values;
+            *(double**)((nint)rows + row * sizeof(double*)) = values;
         }
         double** result = rows;
         return result;

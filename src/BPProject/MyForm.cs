@@ -46,12 +46,12 @@ namespace BPProject
 		static ProgressBar progressBar;
 		Bitmap imageDiff;
 		Bitmap imageMatrix;
-		static int* path = null;
-		static double** matrix = null;
+		internal static int* path = null;
+		internal static double** matrix = null;
 		int widthForImage;
 		int whichImage;
-		static int heightForImage;
-		static int pathLen;
+		internal static int heightForImage;
+		internal static int pathLen;
 		bool isEndFrames;
 		bool isEndMatrix;
 		public MyForm()
@@ -708,6 +708,23 @@ namespace BPProject
 			g.DrawLine(Pens.Green, checkEndImage(startOldFrame + 55), checkEndImage(1500 - startNewFrame - 54), checkEndImage(j + 55), checkEndImage(1500 - tmpEndFrame - 54));
 			g.DrawString("Original song", drawFont, Brushes.Red, new PointF(175, 24), drawFormat);
 			g.DrawString("Edited song", drawFont, Brushes.Green, new PointF(175, 44), drawFormat);
+		}
+
+		void paintDataForMatrix(Graphics g, int step, int startX, int startY, int numOfFrames, int k)
+		{
+			int i, j, row, column;
+			SolidBrush brush = new SolidBrush(Color.DarkBlue);
+			// Every step-th pair of frames becomes a k by k square, rows for i going down and
+			// columns for j going across, in the scale drawn above it. Nothing passes pixel 1500.
+			for (i = 0, row = 0; (i < numOfFrames) && (startY + row * k < 1500); i += step, row++)
+			{
+				for (j = 0, column = 0; (j < numOfFrames) && (startX + column * k < 1500); j += step, column++)
+				{
+					brush.Color = getColor(matrix[i][j]).Color;
+					g.FillRectangle(brush, startX + column * k, startY + row * k, k, k);
+				}
+			}
+			brush.Dispose();
 		}
 
 		/// <summary>
