@@ -392,7 +392,8 @@ internal unsafe partial class Module1
         WriteDword(sound, dataSize);
         for (int index = 0; index < pathLen; index = index + 1)
         {
-            for (int sample = frameStart(path[index], frameWidth, numOfSamples); sample < frameStart(path[index] + 1, frameWidth, numOfSamples); sample = sample + 1)
+            int endSample = frameStart(path[index] + 1, frameWidth, numOfSamples);
+            for (int sample = frameStart(path[index], frameWidth, numOfSamples); sample < endSample; sample = sample + 1)
             {
                 int value = (int)round(samples[sample] * 32768d);
                 if (value > 32767)
