@@ -350,7 +350,7 @@ internal unsafe partial class Module1
                 {
                     value = fgetc(*(_iobuf**)sound);
                     value = value & 255;
-                    sum = (float)(sum + (float)value / 170d);
+                    sum = (float)(sum + (float)(value - 128) / 128d);
                 }
                 if (*(ushort*)((nint)sound + 38) == 16)
                 {
@@ -437,7 +437,7 @@ internal unsafe partial class Module1
                             {
                                 LoadData(sound);
                             }
-                            if (readmode == 1)
+                            if (readmode == 1 && *(ushort*)((nint)sound + 38) >= 8 && *(ushort*)((nint)sound + 26) != 0)
                             {
                                 *(int*)((nint)sound + 60) = (int)((uint)(*(int*)((nint)sound + 20)) / (uint)(*(ushort*)((nint)sound + 38) / 8) / *(ushort*)((nint)sound + 26));
                                 *(int*)((nint)sound + 12) = *(int*)((nint)sound + 8) + 8;
@@ -584,7 +584,7 @@ internal unsafe partial class Module1
             samples[count] = sample;
             count = count + 1;
         }
-        int result = count + 1;
+        int result = count;
         return result;
     }
 

@@ -485,6 +485,10 @@ namespace BPProject
 			showDiff.Enabled = false;
 			showMatrix.Enabled = false;
 			saveB.Enabled = false;
+			// The previous run's paint handlers come off before its state is reset, so a failed run
+			// leaves nothing that draws from it, and a successful one adds each handler once.
+			pictureBox.Paint -= new PaintEventHandler(paintAxisForMatrix);
+			pictureBox.Paint -= new PaintEventHandler(paintAxisForFrames);
 			// Frees the buffers from the previous run with Module1.xe and nulls the fields, so a
 			// second run never passes the same pointer to xe twice.
 			deleteArrays();
@@ -502,7 +506,7 @@ namespace BPProject
 				// Width is the 55 pixel left margin plus the longer of the edited path or the
 				// original frame count. Example: heightForImage 354 (300 frames) and pathLen 250
 				// give 55 + 300 = 355.
-				if (heightForImage < pathLen)
+				if (heightForImage - 54 < pathLen)
 				{
 					widthForImage += pathLen;
 				}
@@ -584,6 +588,7 @@ namespace BPProject
 			g.DrawString("Indices of frames", drawFont, Brushes.Black, new PointF(0, 750), drawFormat);
 			drawFormat.FormatFlags = StringFormatFlags.DirectionRightToLeft;
 			g.DrawString("Indices", drawFont, Brushes.Black, new PointF(750, 1476), drawFormat);
+			drawFont.Dispose();
 			drawFont = new Font("Arial", 10);
 			g.DrawLine(Pens.Black, 55, 0, 55, 1456);
 			g.DrawLine(Pens.Black, 45, 1446, 1500, 1446);
@@ -606,7 +611,12 @@ namespace BPProject
 					}
 				}
 			}
-			paintDataForFrame(g, drawFormat, new Font("Arial", 12), step);
+			drawFont.Dispose();
+			drawFont = new Font("Arial", 12);
+			paintDataForFrame(g, drawFormat, drawFont, step);
+			drawFont.Dispose();
+			drawFormat.Dispose();
+			g.Dispose();
 		}
 
 		void paintAxisForMatrix(object sender, PaintEventArgs e)
@@ -641,6 +651,7 @@ namespace BPProject
 			g.DrawString("Indices", drawFont, Brushes.Black, new PointF(0, 750), drawFormat);
 			drawFormat.FormatFlags = StringFormatFlags.DirectionRightToLeft;
 			g.DrawString("Indices", drawFont, Brushes.Black, new PointF(750, 90), drawFormat);
+			drawFont.Dispose();
 			drawFont = new Font("Arial", 10);
 			colorNum = 0;
 			p = getColor(colorNum);
@@ -668,6 +679,9 @@ namespace BPProject
 				g.DrawString(Convert.ToString(i * step), drawFont, Brushes.Black, new PointF(50, i + 115), drawFormat);
 			}
 			paintDataForMatrix(g, step, 55, 135, heightForImage - 54, k);
+			drawFont.Dispose();
+			drawFormat.Dispose();
+			g.Dispose();
 		}
 
 		void paintDataForFrame(Graphics g, System.Drawing.StringFormat drawFormat, Font drawFont, int step)
@@ -686,8 +700,8 @@ namespace BPProject
 			startOldFrame = 0;
 			j = 0;
 			// While path entries keep rising by step, the edited song plays original frames in
-			// order and the dark green segment grows.
-			for (i = 0; i < pathLen - 1; i += step)
+			// order and the dark green segment grows. i + step stays inside path.
+			for (i = 0; i < pathLen - step; i += step)
 			{
 				if ((path[i] + step) == path[i + step])
 				{

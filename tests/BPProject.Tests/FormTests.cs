@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using BPProject;
 using Xunit;
@@ -15,9 +16,9 @@ public unsafe class FormTests
 
     /// <summary>
     /// Fills the form as a user would and presses "Start program": a song of 8 beats (4 seconds) at
-    /// 120 BPM, 4 frames per beat and 4 filters.
+    /// 120 BPM, 4 frames per beat unless given and 4 filters.
     /// </summary>
-    static MyForm Run(string output, int seconds, bool lengthen)
+    static MyForm Run(string output, int seconds, bool lengthen, int framesPerBeat = 4)
     {
         var form = new MyForm();
         form.Show();
@@ -25,6 +26,7 @@ public unsafe class FormTests
         form.Controls.Find("output", true)[0].Text = output;
         Field<NumericUpDown>(form, "bpm").Value = 120;
         Field<NumericUpDown>(form, "numOfFilter").Value = 4;
+        Field<NumericUpDown>(form, "numOfFramesPerBeat").Value = framesPerBeat;
         Field<NumericUpDown>(form, "second").Value = seconds;
         Field<RadioButton>(form, "method2").Checked = lengthen;
         Field<Button>(form, "doneB").PerformClick();
@@ -92,6 +94,91 @@ public unsafe class FormTests
         using (MyForm form = Run(output, 12, true))
         {
             AssertRetargeted(form, output, 12, -1);
+        }
+    }
+
+    [Fact]
+    public void AFailedRunAfterASuccessfulOneShowsItsErrorAndTheWindowStillAnswers()
+    {
+        string output = Path.Combine(Path.GetTempPath(), "bpproject-failed.wav");
+        string shown = null;
+        Exception failure = null;
+        // The run has a thread of its own, so a window that stops answering fails the test.
+        var thread = new Thread(() =>
+        {
+            try
+            {
+                using (MyForm form = Run(output, 2, false))
+                {
+                    form.Controls.Find("input", true)[0].Text = Path.Combine(Path.GetTempPath(), "bpproject-missing.wav");
+                    var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                    timer.Tick += (sender, e) =>
+                    {
+                        foreach (Form box in Application.OpenForms)
+                        {
+                            if (box.Text == "Error")
+                            {
+                                // The picture box repaints while the error box is open.
+                                Field<PictureBox>(form, "pictureBox").Refresh();
+                                shown = box.Text;
+                                timer.Stop();
+                                box.Close();
+                                break;
+                            }
+                        }
+                    };
+                    timer.Start();
+                    Field<Button>(form, "doneB").PerformClick();
+                    timer.Dispose();
+                    Assert.False(Field<Button>(form, "showDiff").Enabled);
+                }
+            }
+            catch (Exception e)
+            {
+                failure = e;
+            }
+        });
+        thread.IsBackground = true;
+        thread.Start();
+        Assert.True(thread.Join(60000), "The window stopped answering after the failed run.");
+        Assert.Null(failure);
+        Assert.Equal("Error", shown);
+    }
+
+    [Fact]
+    public void ThePathImageReadsNothingPastTheEndOfThePath()
+    {
+        string output = Path.Combine(Path.GetTempPath(), "bpproject-steps.wav");
+        // 64 frames a beat lengthened to 12 seconds: 1536 frames of path, drawn two to a pixel.
+        using (MyForm form = Run(output, 12, true, 64))
+        {
+            Assert.Equal(1536, MyForm.pathLen);
+            // The same length of path with no jump, and past its end a frame that would be one.
+            int* path = (int*)Module1.newArray((uint)((MyForm.pathLen + 1) * sizeof(int)));
+            for (int i = 0; i <= MyForm.pathLen; i++)
+            {
+                path[i] = i % MyForm.pathLen;
+            }
+            Module1.xe(MyForm.path);
+            MyForm.path = path;
+            Bitmap image = Field<Bitmap>(form, "imageDiff");
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.Transparent);
+            }
+            Field<PictureBox>(form, "pictureBox").Refresh();
+            int jumps = 0;
+            for (int x = 0; x < 1500; x++)
+            {
+                for (int y = 0; y < 1500; y++)
+                {
+                    if (image.GetPixel(x, y).ToArgb() == Color.LightGreen.ToArgb())
+                    {
+                        jumps++;
+                    }
+                }
+            }
+            Assert.Equal(0, jumps);
         }
     }
 
