@@ -41,11 +41,6 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern int fputc(int p0, _iobuf* p1);
 
-    [DllImport("libc", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static extern void xe(void* p0);
-
     /// <param name="sound">A value of type WaveFile*</param>
     /// <returns>The return value type is void</returns>
     internal static unsafe void LoadData(WaveFile* sound)

@@ -489,8 +489,8 @@ namespace BPProject
 			// leaves nothing that draws from it, and a successful one adds each handler once.
 			pictureBox.Paint -= new PaintEventHandler(paintAxisForMatrix);
 			pictureBox.Paint -= new PaintEventHandler(paintAxisForFrames);
-			// Frees the buffers from the previous run with Module1.xe and nulls the fields, so a
-			// second run never passes the same pointer to xe twice.
+			// Frees the buffers from the previous run with deleteArray and nulls the fields, so a
+			// second run never passes the same pointer to deleteArray twice.
 			deleteArrays();
 			setValues();
 			// logic returns 0 on success; any other value is an error code that getStr turns into
@@ -533,12 +533,12 @@ namespace BPProject
 		{
 			if (path != null)
 			{
-				Module1.xe((void*)path);
+				deleteArray(path);
 				path = null;
 			}
 			if (matrix != null)
 			{
-				Module1.xe((void*)matrix);
+				deleteArray(matrix);
 				matrix = null;
 			}
 		}

@@ -159,7 +159,7 @@ public unsafe class FormTests
             {
                 path[i] = i % MyForm.pathLen;
             }
-            Module1.xe(MyForm.path);
+            Module1.deleteArray(MyForm.path);
             MyForm.path = path;
             Bitmap image = Field<Bitmap>(form, "imageDiff");
             using (Graphics g = Graphics.FromImage(image))
