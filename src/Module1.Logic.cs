@@ -34,12 +34,12 @@ internal unsafe partial class Module1
     [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern _iobuf* fopen(string p0, string p1);
+    internal static extern _iobuf* fopen(string filename, string mode);
 
     [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern int fputc(int p0, _iobuf* p1);
+    internal static extern int fputc(int character, _iobuf* stream);
 
     /// <param name="sound">A value of type WaveFile*</param>
     /// <returns>The return value type is void</returns>

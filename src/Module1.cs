@@ -11,67 +11,67 @@ internal unsafe partial class Module1
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double fabs(double p0);
+    internal static extern double fabs(double x);
 
     [DllImport("libc", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern void deleteArray(void* p0);
+    internal static extern void deleteArray(void* memory);
 
     [DllImport("libc", EntryPoint = "malloc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern void* newArray(uint p0);
+    internal static extern void* newArray(uint size);
 
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double cos(double p0);
+    internal static extern double cos(double x);
 
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double log(double p0);
+    internal static extern double log(double x);
 
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double pow(double p0, double p1);
+    internal static extern double pow(double x, double y);
 
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double sqrt(double p0);
+    internal static extern double sqrt(double x);
 
     [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern int fclose(_iobuf* p0);
+    internal static extern int fclose(_iobuf* stream);
 
     [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern int fseek(_iobuf* p0, int p1, int p2);
+    internal static extern int fseek(_iobuf* stream, int offset, int origin);
 
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double round(double p0);
+    internal static extern double round(double x);
 
     [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern int ftell(_iobuf* p0);
+    internal static extern int ftell(_iobuf* stream);
 
     [DllImport("libm.so.6", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern double floor(double p0);
+    internal static extern double floor(double x);
 
     [DllImport("libc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern int fgetc(_iobuf* p0);
+    internal static extern int fgetc(_iobuf* stream);
 
     internal static int calculationRepetitionOfBeats(int num, int diff, int maxValue)
     {
@@ -146,19 +146,19 @@ internal unsafe partial class Module1
         return nextBeat;
     }
 
-    /// <param name="_X">A value of type float</param>
+    /// <param name="x">A value of type float</param>
     /// <returns>The return value type is float</returns>
-    internal static float sqrtf(float _X)
+    internal static float sqrtf(float x)
     {
-        float result = (float)sqrt((double)_X);
+        float result = (float)sqrt((double)x);
         return result;
     }
 
-    /// <param name="_X">A value of type float</param>
+    /// <param name="x">A value of type float</param>
     /// <returns>The return value type is float</returns>
-    internal static float sqrt(float _X)
+    internal static float sqrt(float x)
     {
-        float result = sqrtf(_X);
+        float result = sqrtf(x);
         return result;
     }
 
