@@ -591,59 +591,15 @@ internal unsafe partial class Module1
     /// <param name="args">A value of type string[]</param>
     /// <returns>The return value type is int</returns>
     [STAThread]
-    internal static int main(string[] args)
-    {
-        BPProject.MyForm form;
-        int exitCode = 0;
-        form = null;
-
-        Application.EnableVisualStyles();
-        Application.SetCompatibleTextRenderingDefault(false);
-        int runResult;
-        var newForm = new BPProject.MyForm();
-        bool disposeLocalsState = false;
-        try
-        {
-            form = newForm;
-            Application.Run(form);
-            runResult = 0;
-            disposeLocalsState = true;
-        }
-        finally
-        {
-            if (!disposeLocalsState)
-                ((IDisposable)form).Dispose();
-        }
-        ((IDisposable)form).Dispose();
-        exitCode = runResult;
-        return exitCode;
-    }
-
-    /// <param name="args">A value of type string[]</param>
-    /// <returns>The return value type is int</returns>
-    [STAThread]
     internal static int Main(string[] args)
     {
-        BPProject.MyForm form = null;
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
-        int exitCode, runResult;
-        var newForm = new BPProject.MyForm();
-        bool disposeLocalsState = false;
-        try
+        using (MyForm form = new MyForm())
         {
-            form = newForm;
             Application.Run(form);
-            runResult = 0;
-            disposeLocalsState = true;
         }
-        finally
-        {
-            if (!disposeLocalsState)
-                ((IDisposable)form).Dispose();
-        }
-        ((IDisposable)form).Dispose();
-        exitCode = runResult;
+        int exitCode = 0;
         return exitCode;
     }
 }
