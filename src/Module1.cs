@@ -125,7 +125,7 @@ internal unsafe partial class Module1
     /// <returns>The return value type is double</returns>
     internal static double hamming(int numOfElement, double frameWidth)
     {
-        double result = 0.54 - 0.46 * cos(6.283185307179586 * numOfElement / (frameWidth - 1d));
+        double result = 0.54 - 0.46 * cos(2d * Math.PI * numOfElement / (frameWidth - 1d));
         return result;
     }
 
@@ -194,7 +194,7 @@ internal unsafe partial class Module1
                 {
                     filterSum = log(filterSum);
                 }
-                filterSum = filterSum * cos(m * 3.141592653589793 / NumFilters * ((float)(double)filter - 0.5));
+                filterSum = filterSum * cos(m * Math.PI / NumFilters * (filter - 0.5));
                 total = total + filterSum;
             }
             normalization = normalization * total;
@@ -211,11 +211,11 @@ internal unsafe partial class Module1
         double factor = 0d;
         if (m == 0)
         {
-            factor = sqrt((float)(1d / (float)NumFilters));
+            factor = sqrt((float)(1d / NumFilters));
         }
         else
         {
-            factor = sqrt((float)(2d / (float)NumFilters));
+            factor = sqrt((float)(2d / NumFilters));
         }
         double result = factor;
         return result;
@@ -286,11 +286,11 @@ internal unsafe partial class Module1
         }
         else if (filterBand >= 1u && filterBand <= 14u)
         {
-            frequency = 200d * (float)(double)filterBand / 3d;
+            frequency = 200d * filterBand / 3d;
         }
         else
         {
-            double exponent = (float)(double)filterBand - 14d;
+            double exponent = filterBand - 14d;
             frequency = pow(1.0711703, exponent);
             frequency = frequency * 1073.4;
         }
@@ -350,14 +350,14 @@ internal unsafe partial class Module1
                 {
                     value = fgetc(*(_iobuf**)sound);
                     value = value & 255;
-                    sum = (float)(sum + (float)(value - 128) / 128d);
+                    sum = (float)(sum + (value - 128) / 128d);
                 }
                 if (*(ushort*)((nint)sound + 38) == 16)
                 {
                     value = fgetc(*(_iobuf**)sound);
                     value = value & 255;
                     value = value | (sbyte)fgetc(*(_iobuf**)sound) << 8;
-                    sum = (float)(sum + (float)value / 32768d);
+                    sum = (float)(sum + value / 32768d);
                 }
                 if (*(ushort*)((nint)sound + 38) == 24)
                 {
@@ -365,10 +365,10 @@ internal unsafe partial class Module1
                     value = value & 255;
                     value = value | (fgetc(*(_iobuf**)sound) & 255) << 8;
                     value = value | (sbyte)fgetc(*(_iobuf**)sound) << 16;
-                    sum = (float)(sum + (float)value / 8.388608E+06);
+                    sum = (float)(sum + value / 8388608d);
                 }
             }
-            sum = (float)((double)sum / (double)(float)(*(ushort*)((nint)sound + 26)));
+            sum = sum / *(ushort*)((nint)sound + 26);
             result = sum;
         }
         return result;
@@ -514,14 +514,11 @@ internal unsafe partial class Module1
     internal static unsafe double** create2DArray(int numOfRows, int numOfColumn)
     {
         int row;
-        int columns;
         double** rows;
-
-        int rowCount = numOfRows;
         int rowBytes;
-        if ((uint)rowCount <= 1073741823u)
+        if ((uint)numOfRows <= 1073741823u)
         {
-            rowBytes = rowCount * sizeof(double*);
+            rowBytes = numOfRows * sizeof(double*);
         }
         else
         {
@@ -530,11 +527,10 @@ internal unsafe partial class Module1
         rows = (double**)newArray((uint)rowBytes);
         for (row = 0; row < numOfRows; row = row + 1)
         {
-            columns = numOfColumn;
             int columnBytes;
-            if ((uint)columns <= 536870911u)
+            if ((uint)numOfColumn <= 536870911u)
             {
-                columnBytes = columns * 8;
+                columnBytes = numOfColumn * sizeof(double);
             }
             else
             {

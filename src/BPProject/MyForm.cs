@@ -623,7 +623,6 @@ namespace BPProject
 		{
 			System.Drawing.StringFormat drawFormat = null;
 			Graphics g = null;
-			drawFormat = null;
 			int i;
 			Font drawFont = null;
 			int j;
